@@ -25,7 +25,7 @@ namespace Dorvenex.Utils
 
         public bool ValidateKey(String salt, String key)
         {
-            var txtLicFile = FileName + "\\k.dat";
+            var txtLicFile = Path.Combine(FileName, "k.dat");
             var fileofbytes = File.ReadAllBytes(txtLicFile);
 
             byte[] bytKey = fileofbytes;

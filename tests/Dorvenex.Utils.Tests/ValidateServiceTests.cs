@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -17,6 +18,20 @@ namespace Dorvenex.Utils.Tests
 
             File.Delete(filename);
             Assert.Throws<FileNotFoundException>(() => service.ValidateKey("salt", "KEY-1", filename));
+        }
+
+        [Fact]
+        public void ValidateKeyReadsKDatBesideAssembly()
+        {
+            var service = new ValidateService();
+            var filename = Path.Combine(AppContext.BaseDirectory, "k.dat");
+            File.WriteAllText(filename, "plain text that lists no key\r\n");
+
+            Assert.False(service.ValidateKey("salt", "KEY-1"));
+
+            File.Delete(filename);
+            var exception = Assert.Throws<FileNotFoundException>(() => service.ValidateKey("salt", "KEY-1"));
+            Assert.Equal(filename, exception.FileName);
         }
     }
 }
