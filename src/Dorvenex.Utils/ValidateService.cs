@@ -47,9 +47,9 @@ namespace Dorvenex.Utils
                 }
             }
             Dictionary<string, string> lstkeys = new Dictionary<string, string>();
-            foreach (var reskey in result.Split(new[] { '\u000D' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (var reskey in result.Split(new[] { '\r' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                lstkeys[reskey.Replace("\u000A", "")] = null;
+                lstkeys[reskey.Replace("\n", "")] = null;
             }
             var newKey = this.CalculateMD5Hash(salt, key);
             var retValue = lstkeys.ContainsKey(newKey);
