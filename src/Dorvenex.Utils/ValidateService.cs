@@ -28,7 +28,6 @@ namespace Dorvenex.Utils
             var txtLicFile = Path.Combine(FileName, "k.dat");
             var fileofbytes = File.ReadAllBytes(txtLicFile);
 
-            byte[] bytKey = fileofbytes;
             var result = string.Empty;
 
             using (var ms = new MemoryStream())
@@ -36,7 +35,7 @@ namespace Dorvenex.Utils
 
                 var tdsp = new DESCryptoServiceProvider();
                 var cs = new CryptoStream(ms, tdsp.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
-                cs.Write(bytKey, 0, bytKey.Length);
+                cs.Write(fileofbytes, 0, fileofbytes.Length);
                 ms.Flush();
                 ms.Position = 0;
 
@@ -62,7 +61,6 @@ namespace Dorvenex.Utils
         {
             var fileofbytes = File.ReadAllBytes(filename); 
 
-            byte[] bytKey = fileofbytes;
             var result = string.Empty;
 
             using (var ms = new MemoryStream())
@@ -70,7 +68,7 @@ namespace Dorvenex.Utils
 
                 var tdsp = new DESCryptoServiceProvider();
                 var cs = new CryptoStream(ms, tdsp.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
-                cs.Write(bytKey, 0, bytKey.Length);
+                cs.Write(fileofbytes, 0, fileofbytes.Length);
                 ms.Flush();
                 ms.Position = 0;
 
