@@ -12,7 +12,7 @@ namespace Dorvenex.Utils
         private byte[] key = new byte[] { 0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, 0x88 };
         private byte[] IV = new byte[] { 0x10, 0x20, 0x30, 0x40, 0x50, 0x60, 0x70, 0x80 };
 
-        private String FileName
+        private String AssemblyDirectory
         {
             get
             {
@@ -25,7 +25,7 @@ namespace Dorvenex.Utils
 
         public bool ValidateKey(String salt, String key)
         {
-            var txtLicFile = Path.Combine(FileName, "k.dat");
+            var txtLicFile = Path.Combine(AssemblyDirectory, "k.dat");
             var fileofbytes = File.ReadAllBytes(txtLicFile);
 
             var result = string.Empty;
