@@ -33,8 +33,8 @@ namespace Dorvenex.Utils
             using (var ms = new MemoryStream())
             {
 
-                var tdsp = new DESCryptoServiceProvider();
-                var cs = new CryptoStream(ms, tdsp.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
+                var des = new DESCryptoServiceProvider();
+                var cs = new CryptoStream(ms, des.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
                 cs.Write(fileofbytes, 0, fileofbytes.Length);
                 ms.Flush();
                 ms.Position = 0;
@@ -66,8 +66,8 @@ namespace Dorvenex.Utils
             using (var ms = new MemoryStream())
             {
 
-                var tdsp = new DESCryptoServiceProvider();
-                var cs = new CryptoStream(ms, tdsp.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
+                var des = new DESCryptoServiceProvider();
+                var cs = new CryptoStream(ms, des.CreateDecryptor(this.key, this.IV), CryptoStreamMode.Write);
                 cs.Write(fileofbytes, 0, fileofbytes.Length);
                 ms.Flush();
                 ms.Position = 0;
