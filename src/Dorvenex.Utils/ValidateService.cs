@@ -18,8 +18,8 @@ namespace Dorvenex.Utils
             {
                 string executablePath = System.Reflection.Assembly.GetExecutingAssembly().CodeBase;
                 UriBuilder uri = new UriBuilder(executablePath);
-                string m_fullFileName = Uri.UnescapeDataString(uri.Path);
-                return Path.GetDirectoryName(m_fullFileName);
+                string fullFileName = Uri.UnescapeDataString(uri.Path);
+                return Path.GetDirectoryName(fullFileName);
             }
         }
 
